@@ -1,0 +1,7 @@
+namespace mellevan.web.shared.enumerations;
+
+public enum AzureKeyVaults
+{
+    None,
+    SmtpKeyVault
+}

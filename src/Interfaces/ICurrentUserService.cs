@@ -1,0 +1,8 @@
+namespace mellevan.web.shared.services.interfaces;
+
+public interface ICurrentUserService
+{
+    Guid GetCurrentUserId();
+    string? GetCurrentUserCulture();
+    Task<bool> CurrentUserHasPermission(string claimName);
+}
