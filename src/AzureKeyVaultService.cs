@@ -82,7 +82,7 @@ public class AzureKeyVaultService : IAzureKeyVaultService
         }
         catch (Exception exception)
         {
-            _logger.LogError("There was an error creating the Azure KeyVault SecretClient", exception);
+            _logger.LogError(exception, "There was an error creating the Azure KeyVault SecretClient");
             throw;
         }
     }
