@@ -17,7 +17,7 @@ public class CacheService : ICacheService
     /// </summary>
     public T AddItem<T>(string key, T value) where T : class
     {
-        return _memoryCache.Set(key, value) as T;
+        return _memoryCache.Set(key, value);
     }
 
     /// <summary>
