@@ -32,8 +32,7 @@ public class CurrentUserService: ICurrentUserService
 
     public string? GetCurrentUserCulture()
     {
-        var culture = (_httpContextAccessor?.GetUser()).GetCulture();
-        return culture;
+        return (_httpContextAccessor?.GetUser()).GetCulture();
     }
 
     public async Task<bool> CurrentUserHasPermission(string claimName)
