@@ -8,6 +8,6 @@ public class DateService : IDateService
     {
         // Rounds down to whole minutes in ticks, e.g. 10:15:42.7 gives 10:15:00; the Kind is reset
         // to Unspecified.
-        return new DateTime(((long)Math.Floor(dateTime.Ticks / 10_000_000.0 / 60) * 60) * 10_000_000, DateTimeKind.Unspecified);
+        return new DateTime(((long)Math.Floor(dateTime.Ticks / (double)TimeSpan.TicksPerSecond / 60) * 60) * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
     }
 }
