@@ -99,13 +99,13 @@ public class AzureKeyVaultService : IAzureKeyVaultService
         string? keyVaultUri = azureKeyVault switch
         {
             AzureKeyVaults.SmtpKeyVault => _azureKeyVaultSettingsModel.Value.SmtpKeyVaultUri,
-            _ => throw new ArgumentException($"keyVaultUri cannot be identified.")
+            _ => throw new ArgumentException("keyVaultUri cannot be identified.")
         };
         
         // A missing or blank URI throws here, before a Uri is built from it.
         if (string.IsNullOrWhiteSpace(keyVaultUri))
         {
-            throw new NullReferenceException($"keyVaultUri cannot be null.");
+            throw new NullReferenceException("keyVaultUri cannot be null.");
         }
         
         return keyVaultUri;
